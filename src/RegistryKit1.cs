@@ -776,9 +776,9 @@ namespace Talnonex.RegistryKit
 					name = String.Empty;
 				}
 
-				hKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(m_RootName + "\\" + name, true);
+				hKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey((m_RootName + "\\" + name).TrimEnd('\\'), true);
 				if (hKey == null)
-					hKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(m_RootName + "\\" + name);
+					hKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey((m_RootName + "\\" + name).TrimEnd('\\'));
 
 				return hKey;
 			}

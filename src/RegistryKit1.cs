@@ -236,7 +236,7 @@ namespace Talnonex.RegistryKit
 		public static void DeleteKey(string keyName)
 		{
 			RegistryKey rkHKCU = Registry.CurrentUser;
-			rkHKCU.DeleteSubKey(keyName);
+			rkHKCU.DeleteSubKeyTree(keyName, false);
 		}
 
 		#endregion

@@ -174,7 +174,7 @@ namespace Talnonex.RegistryKit
 				return rkKey.GetValue(subKey);
 			}
 
-			return System.DBNull.Value;
+			return null;
 		}
 
         public static string GetRegistryStringValue(string key, string subKey, RegisterGroupType registerGroupType)

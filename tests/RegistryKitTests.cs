@@ -148,7 +148,7 @@ namespace Talnonex.RegistryKit.Tests
         [Fact]
         public void RegistryWorker_ReadsWritesCreatesAndDeletesKeys()
         {
-            Assert.Equal(DBNull.Value, RegistryWorker.GetRegistryStringValue(TestRoot, "Count"));
+            Assert.Null(RegistryWorker.GetRegistryStringValue(TestRoot, "Count"));
             Assert.Equal(string.Empty, RegistryWorker.GetRegistryStringValue(TestRoot, "Count", RegistryWorker.RegisterGroupType.CurrentUser));
 
             RegistryWorker.SetRegistryValue(TestRoot, "Count", 3, RegistryValueKind.DWord);
@@ -258,6 +258,9 @@ namespace Talnonex.RegistryKit.Tests
         [Fact]
         public void SendToSettings_AreStoredUnderTheGeneralExportFolder()
         {
+            RegistryWorker.DeleteKey(GeneralExportFolder);
+            Assert.False(DCURegistryItems.SendToMailRecipient);
+
             DCURegistryItems.SendToMailRecipient = true;
             DCURegistryItems.SendToFTPServer = false;
             DCURegistryItems.FTPHostName = "ftp.local";

@@ -84,10 +84,12 @@ namespace Talnonex.RegistryKit
 					return Result;
 				}
 
-				TextReader reader = new StreamReader(registyXMLPath);
-				XmlSerializer xmlSerializer = new XmlSerializer(typeof(AMRegistryConfig));
-				AMRegistryConfig initConfig = xmlSerializer.Deserialize(reader) as AMRegistryConfig;
-				reader.Close();
+				AMRegistryConfig initConfig;
+				using (TextReader reader = new StreamReader(registyXMLPath))
+				{
+					XmlSerializer xmlSerializer = new XmlSerializer(typeof(AMRegistryConfig));
+					initConfig = xmlSerializer.Deserialize(reader) as AMRegistryConfig;
+				}
 
 				AMRegistry registryElement = null;
 				foreach (AMRegistryConfigRegKey regkey in initConfig.Items)

@@ -897,11 +897,15 @@ namespace Talnonex.RegistryKit
                         else
                             valName = name;
 
-                        if ((rKey.GetValue(valName) == null) | m_Rewrite)
-                            rKey.SetValue(valName, value, valueKind);
-                        
-
-                        rKey.Close();
+                        try
+                        {
+                            if ((rKey.GetValue(valName) == null) | m_Rewrite)
+                                rKey.SetValue(valName, value, valueKind);
+                        }
+                        finally
+                        {
+                            rKey.Close();
+                        }
                     }
 				}
 				catch (Exception ex)

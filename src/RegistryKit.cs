@@ -181,10 +181,10 @@ namespace Talnonex.RegistryKit
 
         public static string GetRegistryStringValue(string key, string subKey, RegisterGroupType registerGroupType)
 		{
-			RegistryKey rkHKCU = Registry.CurrentUser;
+			RegistryKey rkRoot = Registry.CurrentUser;
             if (registerGroupType == RegisterGroupType.LocalMachine)
-                rkHKCU = Registry.LocalMachine;
-			RegistryKey rkKey = rkHKCU.OpenSubKey(key);
+                rkRoot = Registry.LocalMachine;
+			RegistryKey rkKey = rkRoot.OpenSubKey(key);
 
 			if (rkKey != null)
 			{

@@ -9,7 +9,7 @@ using Xunit;
 namespace Talnonex.RegistryKit.Tests
 {
     /// <summary>
-    /// One test a job (J1-J10 in JOBS.md), then the branches they rest on. Each test sets up the
+    /// One test for each thing the kit does, then the branches they rest on. Each test sets up the
     /// keys it reads in Mono's registry, so a run gives the same result whatever an earlier run left.
     /// </summary>
     public class RegistryKitTests : IDisposable
